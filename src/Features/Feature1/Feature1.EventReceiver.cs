@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Security;
 
 namespace NotificationWebPart.Features.Feature1
 {
@@ -69,9 +67,9 @@ namespace NotificationWebPart.Features.Feature1
                         // These form URLs are set on the list's own copy of the content type, so
                         // only this list uses the custom pages. The copy needs its own Update
                         // call.
-                        ct.DisplayFormUrl = "_layouts/NotificationWebPart/View.aspx";
-                        ct.EditFormUrl = "_layouts/NotificationWebPart/Edit.aspx";
-                        ct.NewFormUrl = "_layouts/NotificationWebPart/Insert.aspx";
+                        ct.DisplayFormUrl = "_layouts/NotificationWebPart/NotificationInfoView.aspx";
+                        ct.EditFormUrl = "_layouts/NotificationWebPart/NotificationInfoEdit.aspx";
+                        ct.NewFormUrl = "_layouts/NotificationWebPart/NotificationInfoInsert.aspx";
                         ct.Update();
                         list.Update();
 

@@ -1,0 +1,9 @@
+<%@ Application Language="C#" %>
+<script runat="server">
+    // Stand-in SharePoint host: activates the solution's site-collection feature when the site starts.
+    void Application_Start(object sender, EventArgs e)
+    {
+        Microsoft.SharePoint.SPFeature.Activate(new Microsoft.SharePoint.SPSite("/"),
+            Server.MapPath("~/FEATURES/NotificationWebPart_Feature1/Feature.xml"));
+    }
+</script>
