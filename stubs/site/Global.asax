@@ -1,6 +1,6 @@
+<%-- Stand-in SharePoint host: activates the solution's site-collection feature when the site starts. --%>
 <%@ Application Language="C#" %>
 <script runat="server">
-    // Stand-in SharePoint host: activates the solution's site-collection feature when the site starts.
     void Application_Start(object sender, EventArgs e)
     {
         Microsoft.SharePoint.SPFeature.Activate(new Microsoft.SharePoint.SPSite("/"),

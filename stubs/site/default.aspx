@@ -1,8 +1,8 @@
+<%-- Stand-in SharePoint home page: VisualWebPart1, rendered as a web part zone would, then every list on the
+     quick launch with its default view's fields and items, and links to its content type's forms. --%>
 <%@ Page Language="C#" %>
 <%@ Import Namespace="Microsoft.SharePoint" %>
 <script runat="server">
-    // Stand-in SharePoint home page: VisualWebPart1, rendered as a web part zone would, then every list on the
-    // quick launch with its default view's fields and items, and links to its content type's forms.
     void Page_Init(object sender, EventArgs e)
     {
         var part = new NotificationWebPart.VisualWebPart1.VisualWebPart1();

@@ -32,10 +32,10 @@ namespace NotificationWebPart.Tests
             {
                 try
                 {
-                    if (Http.GetAsync("").Result.IsSuccessStatusCode)
-                        break;
+                    Http.GetAsync("").Result.EnsureSuccessStatusCode();
+                    break;
                 }
-                catch (AggregateException) when (DateTime.Now < deadline && !serve.HasExited) { }
+                catch (Exception) when (DateTime.Now < deadline && !serve.HasExited) { }
             }
         }
 
