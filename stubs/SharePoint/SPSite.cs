@@ -48,7 +48,7 @@ namespace Microsoft.SharePoint
         private static readonly Lazy<SPUserCollection> users = new Lazy<SPUserCollection>(
             () => SPUserCollection.Load(HostingEnvironment.MapPath("~/App_Data/users.txt")));
 
-        static SPWeb() { new SPContentType("Item", new SPField[0], contentTypes); }
+        static SPWeb() { new SPContentType("Item", new string[0], contentTypes); }
 
         internal SPWeb(string url) { Url = url; }
 
@@ -95,17 +95,11 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPField
-    {
-        public string InternalName { get; internal set; }
-        public string Title { get; internal set; }
-    }
-
     public class SPContentType
     {
         private readonly List<SPContentType> owner;
 
-        internal SPContentType(string name, SPField[] fields, List<SPContentType> owner)
+        internal SPContentType(string name, string[] fields, List<SPContentType> owner)
         {
             Name = name;
             Fields = fields;
@@ -113,7 +107,8 @@ namespace Microsoft.SharePoint
             owner.Add(this);
         }
 
-        internal SPField[] Fields { get; }
+        /// <summary>The titles of the content type's fields.</summary>
+        internal string[] Fields { get; }
 
         public string Name { get; }
 
@@ -164,7 +159,7 @@ namespace Microsoft.SharePoint
     {
         private readonly SPListCollection owner;
         internal readonly SortedDictionary<int, Dictionary<string, object>> StoredItems = new SortedDictionary<int, Dictionary<string, object>>();
-        internal readonly List<SPField> Fields = new List<SPField>();
+        internal readonly List<string> Fields = new List<string>();
         internal int LastId;
 
         internal SPList(string title, SPListCollection owner)
@@ -172,7 +167,7 @@ namespace Microsoft.SharePoint
             Title = title;
             this.owner = owner;
             ContentTypes = new SPContentTypeCollection(this);
-            new SPContentType("Item", new SPField[0], ContentTypes);
+            new SPContentType("Item", new string[0], ContentTypes);
             DefaultView = new SPView(this);
         }
 
@@ -200,9 +195,9 @@ namespace Microsoft.SharePoint
 
         public void Update() { }
 
-        /// <summary>The title of the list's field with this title or internal name.</summary>
+        /// <summary>The title of the list's field with this title.</summary>
         internal string FieldTitle(string name) =>
-            Fields.Find(f => f.Title == name || f.InternalName == name)?.Title ?? throw new ArgumentException("Field does not exist: " + name);
+            Fields.Contains(name) ? name : throw new ArgumentException("Field does not exist: " + name);
     }
 
     public class SPListItemCollection : IEnumerable
@@ -297,13 +292,13 @@ namespace Microsoft.SharePoint
         {
             XNamespace sp = "http://schemas.microsoft.com/sharepoint/";
             var feature = XElement.Load(featureXmlPath);
-            var fields = new Dictionary<string, SPField>(StringComparer.OrdinalIgnoreCase);
+            var fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             using (var web = site.OpenWeb())
                 foreach (var manifest in feature.Descendants(sp + "ElementManifest"))
                 {
                     var elements = XElement.Load(Path.Combine(Path.GetDirectoryName(featureXmlPath), (string)manifest.Attribute("Location")));
                     foreach (var f in elements.Elements(sp + "Field"))
-                        fields[(string)f.Attribute("ID")] = new SPField { InternalName = (string)f.Attribute("Name"), Title = (string)f.Attribute("DisplayName") };
+                        fields[(string)f.Attribute("ID")] = (string)f.Attribute("DisplayName");
                     foreach (var c in elements.Elements(sp + "ContentType"))
                         new SPContentType((string)c.Attribute("Name"), c.Descendants(sp + "FieldRef").Select(r => fields[(string)r.Attribute("ID")]).ToArray(), web.AvailableContentTypes);
                 }
