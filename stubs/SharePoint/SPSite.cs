@@ -195,8 +195,8 @@ namespace Microsoft.SharePoint
 
         public void Update() { }
 
-        /// <summary>The title of the list's field with this title.</summary>
-        internal string FieldTitle(string name) =>
+        /// <summary>The field title itself, when the list has a field with that title.</summary>
+        internal string CheckField(string name) =>
             Fields.Contains(name) ? name : throw new ArgumentException("Field does not exist: " + name);
     }
 
@@ -233,8 +233,8 @@ namespace Microsoft.SharePoint
 
         public object this[string field]
         {
-            get { values.TryGetValue(list.FieldTitle(field), out var value); return value; }
-            set { values[list.FieldTitle(field)] = value is SPUser user ? user.ID + ";#" + user.Name : value; }
+            get { values.TryGetValue(list.CheckField(field), out var value); return value; }
+            set { values[list.CheckField(field)] = value is SPUser user ? user.ID + ";#" + user.Name : value; }
         }
 
         public void Update()
@@ -265,7 +265,7 @@ namespace Microsoft.SharePoint
 
         internal SPViewFieldCollection(SPList list) { this.list = list; }
 
-        public void Add(string field) => titles.Add(list.FieldTitle(field));
+        public void Add(string field) => titles.Add(list.CheckField(field));
 
         public IEnumerator GetEnumerator() => titles.GetEnumerator();
     }

@@ -7,7 +7,7 @@ namespace NotificationWebPart.Tests
 {
     /// <summary>
     /// The jobs as a user runs them, through HTTP on one running site. Only the web part test uses today's day and
-    /// month; the others leave no item with a date on another day unset (an unset date reads as 1 January).
+    /// month; the others end with every item's three dates set to other days (an unset date reads as 1 January).
     /// </summary>
     public class NotificationInfoTests : IClassFixture<SiteFixture>
     {
