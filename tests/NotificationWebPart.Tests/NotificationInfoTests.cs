@@ -94,6 +94,7 @@ namespace NotificationWebPart.Tests
             Assert.Contains("<span id=\"lblEmployeeName\">Bob Stone</span>", view);
 
             Assert.Contains("alert('Failed to update Item')", site.Post(editUrl, edit, ("peEmployeeName", "Nobody Here"), ("btnSave", "Save")));
+            Assert.Throws<AggregateException>(() => site.Get(Regex.Replace(editUrl, "ID=\\d+", "ID=999")));
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
             }
             catch
             {
+                throw;
             }
         }
 
