@@ -19,7 +19,7 @@ namespace NotificationWebPart.Features.Feature1
             try
             {
                 // The cast only succeeds when the feature is scoped to a site collection.
-                using (SPSite s = properties.Feature.Parent as SPSite)
+                SPSite s = properties.Feature.Parent as SPSite;
                 {
 
                     using (SPWeb w = s.OpenWeb())
@@ -91,7 +91,7 @@ namespace NotificationWebPart.Features.Feature1
             }
             catch
             {
-
+                throw;
             }
 
         }
