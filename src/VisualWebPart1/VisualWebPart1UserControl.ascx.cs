@@ -78,6 +78,7 @@ namespace NotificationWebPart.VisualWebPart1
                         var employee = SPUtility.ResolvePrincipal(
                           objWeb, employeeDetail[2],
               SPPrincipalType.User, SPPrincipalSource.All, null, false);
+                        emailId = string.Empty;
                         if (employee != null)
                         {
                             emailId = employee.Email;
@@ -97,14 +98,14 @@ namespace NotificationWebPart.VisualWebPart1
                                                         "/_LAYOUTS/Images/NotificationWebPart/WebPartOnly/NoPhotograph.bmp";
                             }
                         }
-                        if (Convert.ToDateTime(item["DOB"]).Day == DateTime.Now.Day &&
+                        if (item["DOB"] != null && Convert.ToDateTime(item["DOB"]).Day == DateTime.Now.Day &&
                             Convert.ToDateTime(item["DOB"]).Month == DateTime.Now.Month)
                         {
                             CollectData(employeeDetail[2], "Birthday", Convert.ToDateTime(item["DOB"]).Year,
                                         loggedInUserName, imageUrl, dtBirthday, emailId);
                         }
                         if (
-                          Convert.ToDateTime(item["Joining Date"]).Day == DateTime.Now.Day &&
+                          item["Joining Date"] != null && Convert.ToDateTime(item["Joining Date"]).Day == DateTime.Now.Day &&
                           Convert.ToDateTime(item["Joining Date"]).Month == DateTime.Now.Month)
                         {
                             CollectData(employeeDetail[2], "Joining Anniversary",
@@ -113,7 +114,7 @@ namespace NotificationWebPart.VisualWebPart1
 
                         }
                         if (
-                         Convert.ToDateTime(item["Marriage Date"]).Day == DateTime.Now.Day &&
+                         item["Marriage Date"] != null && Convert.ToDateTime(item["Marriage Date"]).Day == DateTime.Now.Day &&
                          Convert.ToDateTime(item["Marriage Date"]).Month == DateTime.Now.Month)
                         {
                             CollectData(employeeDetail[2], "Marriage Anniversary",

@@ -3,15 +3,18 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+// Each site builds the solution into the same obj folder, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace NotificationWebPart.Tests
 {
     /// <summary>
     /// The jobs as a user runs them, through HTTP on one running site. Only the web part test uses today's day and
-    /// month; the others end with every item's three dates set to other days (an unset date reads as 1 January).
+    /// month; the others end with every item's three dates set to other days.
     /// </summary>
     public class NotificationInfoTests : IClassFixture<SiteFixture>
     {
-        private const string Insert = "_layouts/NotificationWebPart/NotificationInfoInsert.aspx";
+        internal const string Insert = "_layouts/NotificationWebPart/NotificationInfoInsert.aspx";
         private readonly SiteFixture site;
 
         public NotificationInfoTests(SiteFixture site) { this.site = site; }
@@ -112,6 +115,24 @@ namespace NotificationWebPart.Tests
             Assert.Contains("Bob Stone's </span><span style=\"font-family:Calibri; font-size:14px; font-weight:bold;letter-spacing:0.1em;\"> Marriage Anniversary", home);
             Assert.Equal(2, Regex.Matches(home, "<a href=\"mailto:bob@contoso.example\">Send email </a>").Count);
             Assert.DoesNotContain("Today is  </span><span style=\"color:Blue;Font-size:14px\">Alice", home);
+        }
+    }
+
+    /// <summary>The web part on 1 January, the day and month that an unset date would read as.</summary>
+    public class NewYearTests : IClassFixture<NewYearSiteFixture>
+    {
+        private readonly SiteFixture site;
+
+        public NewYearTests(NewYearSiteFixture site) { this.site = site; }
+
+        [Fact]
+        public void WebPart_AnnouncesNoAnniversaryOfAnUnsetDate()
+        {
+            Assert.Contains("alert('Item added Successfully')", site.Post(NotificationInfoTests.Insert,
+                site.Get(NotificationInfoTests.Insert), ("peEmployeeName", "CONTOSO\\bob"), ("dtDOB", "1990-01-01"), ("btnSave", "Save")));
+            var home = site.Get("");
+            Assert.Contains("Bob Stone's </span><span style=\"font-family:Calibri; font-size:14px; font-weight:bold;letter-spacing:0.1em;\"> Birthday", home);
+            Assert.DoesNotContain("Anniversary", home);
         }
     }
 }

@@ -12,12 +12,15 @@ using System.Threading;
 namespace NotificationWebPart.Tests
 {
     /// <summary>Starts the site with the start command (stubs/serve) on a free port, and stops it after the tests.</summary>
-    public sealed class SiteFixture : IDisposable
+    public class SiteFixture : IDisposable
     {
         private readonly Process serve;
         public readonly HttpClient Http;
 
-        public SiteFixture()
+        public SiteFixture() : this(null) { }
+
+        /// <summary>Starts the site; a faketime offset (+seconds), when given, shifts the clock of its Mono server alone.</summary>
+        protected SiteFixture(string faketime)
         {
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "stubs", "serve")))
@@ -26,7 +29,15 @@ namespace NotificationWebPart.Tests
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            serve = Process.Start(new ProcessStartInfo("setsid", $"bash stubs/serve {port}") { WorkingDirectory = root });
+            var start = new ProcessStartInfo("setsid", $"bash stubs/serve {port}") { WorkingDirectory = root };
+            if (faketime != null)
+            {
+                var server = Path.Combine(Directory.CreateTempSubdirectory().FullName, "fastcgi-mono-server4");
+                File.WriteAllText(server, $"#!/bin/sh\nexec faketime -f {faketime} /usr/bin/fastcgi-mono-server4 \"$@\"\n");
+                Process.Start("chmod", $"+x {server}").WaitForExit();
+                start.Environment["PATH"] = Path.GetDirectoryName(server) + ":" + start.Environment["PATH"];
+            }
+            serve = Process.Start(start);
             Http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromMinutes(2) };
             for (var deadline = DateTime.Now.AddMinutes(8); ; Thread.Sleep(1000))
             {
@@ -67,5 +78,12 @@ namespace NotificationWebPart.Tests
             Process.Start("kill", $"-TERM -- -{serve.Id}").WaitForExit();
             serve.WaitForExit(30000);
         }
+    }
+
+    /// <summary>The site as it runs at noon on the next 1 January.</summary>
+    public sealed class NewYearSiteFixture : SiteFixture
+    {
+        public NewYearSiteFixture()
+            : base($"+{(long)(new DateTime(DateTime.Today.Year + 1, 1, 1, 12, 0, 0) - DateTime.Now).TotalSeconds}") { }
     }
 }
