@@ -87,9 +87,9 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
                     newItem.Update();
                     mesg = "Item added Successfully";
                 }
-                catch (Exception dress)
+                catch (Exception ex)
                 {
-                    if (dress.Message == "User cannot be found.")
+                    if (ex.Message == "User cannot be found.")
                     {
                         mesg = "Item addition Failed.User is not added to any of the group in this site.Please add the user in any group first and then try again";
                     }
