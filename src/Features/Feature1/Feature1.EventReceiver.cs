@@ -24,11 +24,11 @@ namespace NotificationWebPart.Features.Feature1
 
                     using (SPWeb w = s.OpenWeb())
                     {
-                        SPListCollection Sites;
+                        SPListCollection lists;
                         SPList list;
                         SPContentType ct;
 
-                        Sites = w.Lists;
+                        lists = w.Lists;
                         try
                         {
                             // Any existing list with this title is deleted so that each activation
@@ -39,7 +39,7 @@ namespace NotificationWebPart.Features.Feature1
                         }
                         catch { }
 
-                        Sites.Add("NotificationInfo", "Use to store user information in the Notification WebPart", SPListTemplateType.GenericList);
+                        lists.Add("NotificationInfo", "Use to store user information in the Notification WebPart", SPListTemplateType.GenericList);
                         // The list is looked up again by title because Add does not return the
                         // list object.
                         list = w.Lists["NotificationInfo"];
