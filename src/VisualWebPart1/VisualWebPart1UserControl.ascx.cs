@@ -30,14 +30,14 @@ namespace NotificationWebPart.VisualWebPart1
                     string loggedInUserName = string.Empty;
                     DataTable finalData;
                     string imageUrl = string.Empty;
-                    SPList listItems = null;
+                    SPList employeeList = null;
                     SPListItem item = null;
                     String emailId = string.Empty;
-                    var Employeename = string.Empty;
+                    var employeeRows = string.Empty;
                     var EmployeeImage = string.Empty;
                     loggedInUserName = objWeb.CurrentUser.Name;
-                    listItems = objWeb.Lists["NotificationInfo"];
-                    var roles = from olistItem in listItems.Items.Cast<SPListItem>()
+                    employeeList = objWeb.Lists["NotificationInfo"];
+                    var todaysItems = from olistItem in employeeList.Items.Cast<SPListItem>()
                                 where (Convert.ToDateTime(olistItem["DOB"]).Day == DateTime.Now.Day &&
                                        Convert.ToDateTime(olistItem["DOB"]).Month == DateTime.Now.Month) ||
                                       (Convert.ToDateTime(olistItem["Joining Date"]).Day == DateTime.Now.Day &&
@@ -46,34 +46,34 @@ namespace NotificationWebPart.VisualWebPart1
                                        Convert.ToDateTime(olistItem["Marriage Date"]).Month == DateTime.Now.Month)
                                 select olistItem;
                     finalData = new DataTable();
-                    DataColumn imageData = new DataColumn("ImageUrl", Type.GetType("System.String"));
-                    DataColumn imageData1 = new DataColumn("ImageUrl", Type.GetType("System.String"));
-                    DataColumn imageData2 = new DataColumn("ImageUrl", Type.GetType("System.String"));
-                    DataColumn imageData3 = new DataColumn("ImageUrl", Type.GetType("System.String"));
-                    dtBirthday.Columns.Add(imageData);
-                    dtJoining.Columns.Add(imageData1);
-                    dtAnniversary.Columns.Add(imageData2);
-                    finalData.Columns.Add(imageData3);
-                    imageData = new DataColumn("CustomMessage", Type.GetType("System.String"));
-                    imageData1 = new DataColumn("CustomMessage", Type.GetType("System.String"));
-                    imageData2 = new DataColumn("CustomMessage", Type.GetType("System.String"));
-                    imageData3 = new DataColumn("CustomMessage", Type.GetType("System.String"));
-                    dtBirthday.Columns.Add(imageData);
-                    dtJoining.Columns.Add(imageData1);
-                    dtAnniversary.Columns.Add(imageData2);
-                    finalData.Columns.Add(imageData3);
+                    DataColumn birthdayColumn = new DataColumn("ImageUrl", Type.GetType("System.String"));
+                    DataColumn joiningColumn = new DataColumn("ImageUrl", Type.GetType("System.String"));
+                    DataColumn anniversaryColumn = new DataColumn("ImageUrl", Type.GetType("System.String"));
+                    DataColumn finalColumn = new DataColumn("ImageUrl", Type.GetType("System.String"));
+                    dtBirthday.Columns.Add(birthdayColumn);
+                    dtJoining.Columns.Add(joiningColumn);
+                    dtAnniversary.Columns.Add(anniversaryColumn);
+                    finalData.Columns.Add(finalColumn);
+                    birthdayColumn = new DataColumn("CustomMessage", Type.GetType("System.String"));
+                    joiningColumn = new DataColumn("CustomMessage", Type.GetType("System.String"));
+                    anniversaryColumn = new DataColumn("CustomMessage", Type.GetType("System.String"));
+                    finalColumn = new DataColumn("CustomMessage", Type.GetType("System.String"));
+                    dtBirthday.Columns.Add(birthdayColumn);
+                    dtJoining.Columns.Add(joiningColumn);
+                    dtAnniversary.Columns.Add(anniversaryColumn);
+                    finalData.Columns.Add(finalColumn);
 
-                    imageData = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
-                    imageData1 = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
-                    imageData2 = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
-                    imageData3 = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
-                    dtBirthday.Columns.Add(imageData);
-                    dtJoining.Columns.Add(imageData1);
-                    dtAnniversary.Columns.Add(imageData2);
-                    finalData.Columns.Add(imageData3);
-                    for (int i = 0; i < roles.Count(); i++)
+                    birthdayColumn = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
+                    joiningColumn = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
+                    anniversaryColumn = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
+                    finalColumn = new DataColumn("BackgroundImageUrl", Type.GetType("System.String"));
+                    dtBirthday.Columns.Add(birthdayColumn);
+                    dtJoining.Columns.Add(joiningColumn);
+                    dtAnniversary.Columns.Add(anniversaryColumn);
+                    finalData.Columns.Add(finalColumn);
+                    for (int i = 0; i < todaysItems.Count(); i++)
                     {
-                        item = (SPListItem)roles.ElementAt(i);
+                        item = todaysItems.ElementAt(i);
                         var employeeDetail = Convert.ToString(item["Employee Name"]).Split(";#".ToCharArray());
                         var employee = SPUtility.ResolvePrincipal(
                           objWeb, employeeDetail[2],
@@ -131,7 +131,7 @@ namespace NotificationWebPart.VisualWebPart1
                         string backColorCode = "#C9C299";
                         if ((i % 2) != 0)
                             backColorCode = "#FAF8CC";
-                        Employeename += "<tr style=\"border-bottom: 1px solid #000000;background-color:" + backColorCode + ";background-image:url(" + finalData.Rows[i]["BackgroundImageUrl"] + ")\">" + "<td><img height='100px' width='100px' AlternateText=\"No Image Availablle\" src=\"" + SPHttpUtility.HtmlEncode(Convert.ToString(finalData.Rows[i]["ImageUrl"])) + "\"></td>" + "<td style=\"padding-left:20px;\">" + finalData.Rows[i]["CustomMessage"] + "</td>" +
+                        employeeRows += "<tr style=\"border-bottom: 1px solid #000000;background-color:" + backColorCode + ";background-image:url(" + finalData.Rows[i]["BackgroundImageUrl"] + ")\">" + "<td><img height='100px' width='100px' AlternateText=\"No Image Availablle\" src=\"" + SPHttpUtility.HtmlEncode(Convert.ToString(finalData.Rows[i]["ImageUrl"])) + "\"></td>" + "<td style=\"padding-left:20px;\">" + finalData.Rows[i]["CustomMessage"] + "</td>" +
                                                              "</tr>";
                     }
                     if (finalData.Rows.Count == 0 && logedInUserFlag == false)
@@ -144,7 +144,7 @@ namespace NotificationWebPart.VisualWebPart1
                     else
                     {
                         DisplayDiv.InnerHtml = "<table width='100%' style=\"border-collapse:collapse;\">" +
-                                               logedInUserData + Employeename + "</table>";
+                                               logedInUserData + employeeRows + "</table>";
                     }
                 }
             }
