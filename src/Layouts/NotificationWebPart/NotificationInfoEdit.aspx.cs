@@ -31,10 +31,10 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
                 {
                     if (!IsPostBack)
                     {
-                        string returnUrl =
+                        string queryString =
                                 HttpContext.Current.Request.QueryString
                                                             .ToString();
-                        var requestItems = returnUrl.Split("=&".ToCharArray());
+                        var requestItems = queryString.Split("=&".ToCharArray());
                         SPList employeeList = objWeb.Lists["NotificationInfo"];
                         SPListItem employeeItem = employeeList.GetItemById(Convert.ToInt32(requestItems[3]));
                         var userName = Convert.ToString(employeeItem["Employee Name"]).Split("#".ToCharArray());
@@ -87,15 +87,15 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
         /// </param>
         protected void btnSave_Click(object sender, EventArgs e)
         {
-            var returnUrl = string.Empty;
+            var queryString = string.Empty;
             string mesg = string.Empty;
             if (Page.IsValid)
             {
                 try
                 {
-                    returnUrl =
+                    queryString =
                         HttpContext.Current.Request.QueryString.ToString();
-                    var requestItems = returnUrl.Split("=&".ToCharArray());
+                    var requestItems = queryString.Split("=&".ToCharArray());
                     SPWeb objWeb = SPContext.Current.Web;
                     string userName = peEmployeeName.Accounts[0].ToString();
                     objWeb.AllowUnsafeUpdates = true;

@@ -30,10 +30,10 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
                     {
                         if (!IsPostBack)
                         {
-                            string returnUrl =
+                            string queryString =
                                     HttpContext.Current.Request.QueryString
                                                                 .ToString();
-                            var requestItems = returnUrl.Split("=&".ToCharArray());
+                            var requestItems = queryString.Split("=&".ToCharArray());
                             SPList employeeList = objWeb.Lists["NotificationInfo"];
                             SPListItem employeeItem = employeeList.GetItemById(Convert.ToInt32(requestItems[3]));
                             var userName = Convert.ToString(employeeItem["Employee Name"]).Split("#".ToCharArray());
