@@ -147,8 +147,7 @@ namespace NotificationWebPart.Layouts.NotificationWebPart
         protected void drpPicture_Click(object sender, EventArgs e)
         {
             SPWeb objWeb = SPContext.Current.Web;
-            string imageurl = objWeb.Url + "/_layouts/images/NotificationWebPart/Users/" + drpPicture.SelectedValue;
-            imgEmployee.ImageUrl = imageurl;
+            imgEmployee.ImageUrl = objWeb.Url + "/_layouts/images/NotificationWebPart/Users/" + drpPicture.SelectedValue;
         }
 
         /// <summary>
